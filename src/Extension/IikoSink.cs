@@ -1,0 +1,28 @@
+using Resto.Front.Api;
+using Serilog;
+using Serilog.Configuration;
+using Serilog.Core;
+using Serilog.Events;
+
+namespace Plugin.Extension {
+  /// <summary>
+  /// Writes the plugin's log into the host's log.
+  /// </summary>
+  public sealed class IikoSink : ILogEventSink {
+    public void Emit(LogEvent logEvent) {
+      var message = logEvent.RenderMessage();
+      if (logEvent.Level >= LogEventLevel.Error) {
+        PluginContext.Log.Error(message, logEvent.Exception);
+      } else if (logEvent.Level == LogEventLevel.Warning) {
+        PluginContext.Log.Warn(message);
+      } else {
+        PluginContext.Log.Info(message);
+      }
+    }
+  }
+
+  public static class IikoSinkExtensions {
+    public static LoggerConfiguration IikoSink(this LoggerSinkConfiguration configuration) =>
+      configuration.Sink(new IikoSink());
+  }
+}
