@@ -18,7 +18,8 @@ namespace Resto.Front.Api {
   public sealed class HostLog {
     public void Info(string message) => Console.WriteLine("INFO " + message);
     public void Warn(string message) => Console.WriteLine("WARN " + message);
-    public void Error(string message, Exception exception) => Console.WriteLine($"ERROR {message} {exception}");
+    public void Error(string message, Exception exception) =>
+      Console.WriteLine($"ERROR {message} {exception}");
   }
 
   public sealed class HostOperations {

@@ -13,7 +13,8 @@ namespace Sentry.Serilog {
     public LogEventLevel MinimumEventLevel { get; set; }
   }
 
-  internal sealed class SentrySink(SentrySerilogOptions options, IDisposable sdk) : ILogEventSink, IDisposable {
+  internal sealed class SentrySink(SentrySerilogOptions options, IDisposable sdk)
+    : ILogEventSink, IDisposable {
     // Serilog has Verbose below Debug.
     public void Emit(LogEvent logEvent) {
       var message = logEvent.RenderMessage();

@@ -30,7 +30,8 @@ namespace Plugin.Tests {
         Serilog.Log.Error(new InvalidOperationException("declined"), "Payment {Id} failed", 42);
       }
 
-      Assert.Contains("ERROR Payment 42 failed System.InvalidOperationException: declined", hostLog.ToString());
+      Assert.Contains("ERROR Payment 42 failed System.InvalidOperationException: declined",
+        hostLog.ToString());
     }
 
     [Fact]
