@@ -21,7 +21,7 @@ namespace Plugin {
       // state.
       try {
         InitializeComponents();
-        Awesome.Iiko.ViewSession.ViewSession.Initialize();
+        ViewSession.Initialize();
 
         // Run receives the shared stack and pushes its subscriptions onto it, so Dispose can
         // release them.
