@@ -79,9 +79,9 @@ namespace Plugin {
     /// the logger is built.
     /// </summary>
     private static void AddIikoTags(SentrySerilog.SentrySerilogOptions item) {
-      var context = PluginContext.Operations.GetHostTerminal();
-      item.DefaultTags.Add("TerminalId", context.Id.ToString());
-      item.DefaultTags.Add("TerminalName", context.Name);
+      var terminal = PluginContext.Operations.GetHostTerminal();
+      item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+      item.DefaultTags.Add("TerminalName", terminal.Name);
 
       var restaurant = PluginContext.Operations.GetHostRestaurant();
       item.DefaultTags.Add("CompanyName", restaurant.CompanyName);
